@@ -6,10 +6,7 @@ namespace ValraRia.Logica {
     using System.Globalization;
     using ValraRia.Negocio;
     using iTextSharp.text;
-    using iTextSharp.text.pdf;
-    using iTextSharp.text.html;
     using iTextSharp.text.rtf;
-    using iTextSharp.text.rtf.headerfooter;
     using iTextSharp.text.rtf.field;
     using Attribute = ValraRia.Negocio.Attribute;
 
