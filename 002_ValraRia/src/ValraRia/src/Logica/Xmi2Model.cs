@@ -6,6 +6,7 @@ using ValraRia.DAO;
 using ValraRia.Negocio;
 using System.Windows.Forms;
 using System.Globalization;
+using Attribute = ValraRia.Negocio.Attribute;
 
 namespace ValraRia.Logica
 {

@@ -1,0 +1,102 @@
+using System.IO;
+using ValraRia.Negocio;
+using Xunit;
+using Attribute = ValraRia.Negocio.Attribute;
+
+namespace ValraRia.Tests
+{
+    public class Xmi2ModelTests
+    {
+        [Fact]
+        public void LeeElModeloDelXmi()
+        {
+            Datos datos = new Datos();
+            ModelInventary model = datos.LeerModelo("modelo.xmi");
+
+            Assert.Equal("1.0", model.Version);
+            Assert.Equal("VR", model.Clave);
+            Assert.Equal(new[] { "hidrografia", "transporte" }, new[] { ((Group)model.Groups[0]).Id, ((Group)model.Groups[1]).Id });
+            Group hidrografia = (Group)model.Groups[0];
+            Assert.Equal("Hidrografía", hidrografia.Name["es"]);
+            Assert.Equal("Barnealdeko urak", hidrografia.Description["eu"]);
+            Assert.Equal("2", hidrografia.Order);
+            Assert.Equal(3, hidrografia.Classes.Count);
+
+            ClassModel rio = (ClassModel)hidrografia.Classes[0];
+            Assert.Equal("rio", rio.Id);
+            Assert.Equal("Ibaia", rio.Name["eu"]);
+            Assert.Equal("Curso de agua", rio.Description["es"]);
+            Assert.Equal("tipo_rio", rio.Subtype);
+            Assert.Equal("esriGeometryPolyline", rio.GeometryType);
+
+            Attribute tipoRio = rio.GetAttributeById("tipo_rio");
+            Assert.Equal("domain", tipoRio.TypeAtribute);
+            Assert.Equal("Ibai mota", tipoRio.Name["eu"]);
+            Assert.Equal("Régimen del río", tipoRio.Description["es"]);
+            Domain dominio = (Domain)tipoRio.Value;
+            Assert.Equal("d_tipo_rio", dominio.Id);
+            Assert.Equal("Tipos de río", dominio.Description["es"]);
+            Assert.Equal(2, dominio.Values.Count);
+            AttributeDomain permanente = (AttributeDomain)dominio.Values[0];
+            Assert.Equal("permanente", permanente.Id);
+            Assert.Equal("1", permanente.Value);
+            Assert.Equal("iraunkorra", permanente.Name["eu"]);
+            Assert.Equal("Río permanente", permanente.Description["es"]);
+            Assert.Equal("esriFieldTypeInteger", permanente.TypeDomain);
+
+            Attribute caudal = rio.GetAttributeById("caudal");
+            Assert.Equal("esriFieldTypeDouble", caudal.TypeAtribute);
+            Assert.Equal("m3/s", caudal.Uom);
+            Assert.Equal("true", caudal.Nillable);
+
+            ClassModel carretera = (ClassModel)((Group)model.Groups[1]).Classes[0];
+            Attribute nombre = carretera.GetAttributeById("nombre");
+            Assert.Equal("esriFieldTypeString", nombre.TypeAtribute);
+            Assert.Equal("obligatorio", nombre.Action);
+            Assert.Equal("false", nombre.Nillable);
+
+            // La clase común con los atributos de Feature salvo Shape, y los metadatos
+            Assert.Equal(new[] { "identificador", "fecha_alta" }, Ids(model.CommonClass));
+            Assert.Equal("false", model.CommonClass.GetAttributeById("identificador").Nillable);
+            Assert.Equal(new[] { "expediente" }, Ids(model.Metadata));
+
+            // El uml.dtd que hace falta para leer se borra después
+            Assert.False(File.Exists(datos.Ruta("uml.dtd")));
+        }
+
+        [Fact]
+        public void DescartaElSubtipoQueNoEsUnAtributo()
+        {
+            ModelInventary model = new Datos().LeerModelo("modelo.xmi");
+            ClassModel embalse = (ClassModel)((Group)model.Groups[0]).Classes[2];
+
+            Assert.Equal("embalse", embalse.Id);
+            Assert.Equal("", embalse.Subtype);
+        }
+
+        [Fact]
+        public void FallaSiNoExisteElXmi()
+        {
+            Assert.ThrowsAny<IOException>(() => new Datos().LeerModelo("no_existe.xmi"));
+        }
+
+        [Fact]
+        public void SinElPaqueteClasesElModeloQuedaVacio()
+        {
+            Datos datos = new Datos();
+            File.WriteAllText(datos.Ruta("vacio.xmi"), "<XMI><XMI.content><Model_Management.Model/></XMI.content></XMI>");
+            ModelInventary model = datos.LeerModelo("vacio.xmi");
+
+            Assert.Empty(model.Groups);
+            Assert.Equal("", model.Version);
+            Assert.Empty(model.CommonClass.Attributes);
+        }
+
+        private static string[] Ids(ClassModel clase)
+        {
+            string[] ids = new string[clase.Attributes.Count];
+            for (int n = 0; n < ids.Length; n++) ids[n] = ((Attribute)clase.Attributes[n]).Id;
+            return ids;
+        }
+    }
+}
