@@ -12,7 +12,7 @@ using Xunit;
 namespace ValraRia.Tests
 {
     /// <summary>
-    /// Datos de prueba en una carpeta temporal propia de cada prueba, y los pasos que une la ventana principal.
+    /// Datos de prueba en una carpeta propia de cada prueba (bajo la de salida), y los pasos que une la ventana principal.
     /// </summary>
     internal sealed class Datos
     {
@@ -21,7 +21,7 @@ namespace ValraRia.Tests
 
         internal Datos()
         {
-            this.carpeta = Path.Combine(Path.GetTempPath(), "ValraRia-" + Guid.NewGuid().ToString("N"));
+            this.carpeta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "pruebas", Guid.NewGuid().ToString("N"));
             Copiar(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), this.carpeta);
             this.log = new Logger(this.Ruta("ValraRia.log"));
         }

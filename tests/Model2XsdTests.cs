@@ -61,7 +61,7 @@ namespace ValraRia.Tests
         }
 
         [Fact]
-        public void SinBarraDeProgresoNoHayModeloNiFichero()
+        public void SinBarraDeProgresoNoHayModeloNiExportacion()
         {
             Datos datos = new Datos();
             Xmi2Model xmi2Model = new Xmi2Model("");
