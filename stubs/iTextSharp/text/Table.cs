@@ -70,33 +70,38 @@ namespace iTextSharp.text
         internal override void EscribirRtf(SalidaRtf salida, float sangria)
         {
             // Bordes derechos de las columnas, en puntos desde el margen
+            float[] pesos = new float[this.columns];
             float total = 0;
-            for (int n = 0; n < this.columns; n++) total += this.widths != null && n < this.widths.Length ? this.widths[n] : 1;
+            for (int n = 0; n < this.columns; n++)
+            {
+                pesos[n] = this.widths != null && n < this.widths.Length ? this.widths[n] : 1;
+                total += pesos[n];
+            }
             float ancho = (salida.AnchoTexto - sangria) * this.Width / 100;
             float[] bordes = new float[this.columns];
             float acumulado = 0;
             for (int n = 0; n < this.columns; n++)
             {
-                acumulado += this.widths != null && n < this.widths.Length ? this.widths[n] : 1;
+                acumulado += pesos[n];
                 bordes[n] = sangria + ancho * acumulado / total;
             }
 
             foreach (Cell[] celdas in this.rows)
             {
-                string fila = "\\trowd\\trgaph70\\trleft" + SalidaRtf.Twips(sangria) + (this.Width < 100 ? "\\trqc" : "");
+                // Última columna de cada celda de la fila; un hueco libre es una celda vacía
+                ArrayList ultimas = new ArrayList();
                 for (int n = 0; n < this.columns; n++)
                 {
-                    if (n + 1 < this.columns && celdas[n] != null && celdas[n + 1] == celdas[n]) continue;
-                    string fondo = celdas[n] != null && celdas[n].BackgroundColor != null ? "\\clcbpat" + salida.Color(celdas[n].BackgroundColor) : "";
-                    fila += fondo + Bordes + "\\cellx" + SalidaRtf.Twips(bordes[n]);
+                    if (n + 1 == this.columns || celdas[n] == null || celdas[n + 1] != celdas[n]) ultimas.Add(n);
+                }
+                string fila = "\\trowd\\trgaph70\\trleft" + SalidaRtf.Twips(sangria) + (this.Width < 100 ? "\\trqc" : "");
+                foreach (int n in ultimas)
+                {
+                    Color fondo = celdas[n] != null ? celdas[n].BackgroundColor : null;
+                    fila += (fondo != null ? "\\clcbpat" + salida.Color(fondo) : "") + Bordes + "\\cellx" + SalidaRtf.Twips(bordes[n]);
                 }
                 salida.Escribir(fila + "\n");
-                for (int n = 0; n < this.columns; n++)
-                {
-                    if (n + 1 < this.columns && celdas[n] != null && celdas[n + 1] == celdas[n]) continue;
-                    if (celdas[n] == null) salida.Escribir("\\pard\\plain\\intbl\\cell\n");
-                    else celdas[n].EscribirRtf(salida);
-                }
+                foreach (int n in ultimas) (celdas[n] ?? new Cell()).EscribirRtf(salida);
                 salida.Escribir("\\row\n");
             }
         }
