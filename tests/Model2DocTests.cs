@@ -71,6 +71,20 @@ namespace ValraRia.Tests
         }
 
         [Fact]
+        public void SinCarpetaDePortadaDocumentaElModeloSinPortada()
+        {
+            Datos datos = new Datos();
+            Model2Doc model2Doc = new Model2Doc(datos.LeerModelo("modelo.xmi"), datos.Ruta("modelo.doc"), datos.Ruta("esquemas"), "", "", "es");
+            model2Doc.Log = datos.Log;
+            model2Doc.SetProgressBar(new System.Windows.Forms.ProgressBar());
+
+            Assert.True(model2Doc.ExportModel());
+            string rtf = System.IO.File.ReadAllText(datos.Ruta("modelo.rtf"));
+            Assert.Contains("{\\tc\\tcl1\\v 1. MODELO DE DATOS}", rtf);
+            Assert.DoesNotContain("\\header", rtf);
+        }
+
+        [Fact]
         public void FallaSiLaCarpetaDeSimbolosNoTieneSimbolosTxt()
         {
             Datos datos = new Datos();

@@ -13,18 +13,7 @@ namespace ValraRia.Tests
         [Fact]
         public void EscribeElEsquemaGml()
         {
-            Datos datos = new Datos();
-            ModelInventary model = datos.LeerModelo("modelo.xmi");
-            // La cabecera, como en la ventana principal, del fichero de configuración del programa
-            model.HeadXsd = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HeadXsd.txt"));
-            Model2Xsd model2Xsd = new Model2Xsd(model, datos.Ruta("modelo.xsd"));
-            model2Xsd.Log = datos.Log;
-            model2Xsd.SetProgressBar(new ProgressBar());
-
-            Assert.True(model2Xsd.ExportModel());
-
-            XmlDocument xsd = new XmlDocument();
-            xsd.Load(datos.Ruta("modelo.xsd"));
+            XmlDocument xsd = Exportar(new Datos(), "modelo");
             XmlNamespaceManager ns = new XmlNamespaceManager(xsd.NameTable);
             ns.AddNamespace("xs", "http://www.w3.org/2001/XMLSchema");
             Func<string, string> valor = xpath => xsd.SelectSingleNode(xpath, ns).Value;
@@ -61,6 +50,20 @@ namespace ValraRia.Tests
         }
 
         [Fact]
+        public void EscribeLosTiposDeDominioDeLaClaseComunEnCadaClase()
+        {
+            Datos datos = new Datos();
+            string estado = "<Foundation.Core.ModelElement.name>estado</Foundation.Core.ModelElement.name><Foundation.Core.StructuralFeature.type><Foundation.Core.Class xmi.idref=\"D1\" /></Foundation.Core.StructuralFeature.type></Foundation.Core.Attribute><Foundation.Core.Attribute>";
+            string identificador = "<Foundation.Core.ModelElement.name>identificador</Foundation.Core.ModelElement.name>";
+            File.WriteAllText(datos.Ruta("comun.xmi"), File.ReadAllText(datos.Ruta("modelo.xmi")).Replace(identificador, estado + identificador));
+            XmlDocument xsd = Exportar(datos, "comun");
+            XmlNamespaceManager ns = new XmlNamespaceManager(xsd.NameTable);
+            ns.AddNamespace("xs", "http://www.w3.org/2001/XMLSchema");
+            Assert.Equal("app:lago_Type_estado", xsd.SelectSingleNode("//xs:complexType[@name='lago_Type']//xs:element[@name='estado']/@type", ns).Value);
+            Assert.Equal(2, xsd.SelectNodes("/xs:schema/xs:simpleType[@name='lago_Type_estado']/xs:restriction/xs:enumeration", ns).Count);
+        }
+
+        [Fact]
         public void SinBarraDeProgresoNoHayModeloNiExportacion()
         {
             Datos datos = new Datos();
@@ -75,6 +78,24 @@ namespace ValraRia.Tests
 
             Assert.False(datos.CrearDoc("es", "").ExportModel());
             Assert.True(datos.Log.Error);
+        }
+
+        /// <summary>
+        /// Exporta el esquema del modelo como la ventana principal y lo devuelve leído
+        /// </summary>
+        private static XmlDocument Exportar(Datos datos, string nombre)
+        {
+            ModelInventary model = datos.LeerModelo(nombre + ".xmi");
+            // La cabecera, como en la ventana principal, del fichero de configuración del programa
+            model.HeadXsd = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HeadXsd.txt"));
+            Model2Xsd model2Xsd = new Model2Xsd(model, datos.Ruta(nombre + ".xsd"));
+            model2Xsd.Log = datos.Log;
+            model2Xsd.SetProgressBar(new ProgressBar());
+
+            Assert.True(model2Xsd.ExportModel());
+            XmlDocument xsd = new XmlDocument();
+            xsd.Load(datos.Ruta(nombre + ".xsd"));
+            return xsd;
         }
     }
 }

@@ -92,6 +92,19 @@ namespace ValraRia.Tests
             Assert.Empty(model.CommonClass.Attributes);
         }
 
+        [Fact]
+        public void BuscaLaClaseComunYLosMetadatosEnTodosLosPaquetesClases()
+        {
+            Datos datos = new Datos();
+            string segundo = "<Model_Management.Package xmi.id=\"P9\"><Foundation.Core.ModelElement.name>Clases</Foundation.Core.ModelElement.name></Model_Management.Package>";
+            File.WriteAllText(datos.Ruta("dos.xmi"), File.ReadAllText(datos.Ruta("modelo.xmi")).Replace("<Model_Management.Package xmi.id=\"P5\">", segundo + "<Model_Management.Package xmi.id=\"P5\">"));
+            ModelInventary model = datos.LeerModelo("dos.xmi");
+
+            Assert.Equal(2, model.Groups.Count);
+            Assert.Equal(new[] { "identificador", "fecha_alta" }, Ids(model.CommonClass));
+            Assert.Equal(new[] { "expediente" }, Ids(model.Metadata));
+        }
+
         private static string[] Ids(ClassModel clase)
         {
             string[] ids = new string[clase.Attributes.Count];

@@ -1,5 +1,6 @@
 // Stand-in de iTextSharp 4 para su salida RTF, escrito a partir de las llamadas de Model2Doc
 // (ValraRia.Logica). No es iTextSharp: sólo tiene los tipos y miembros que Model2Doc usa.
+using System;
 using System.Collections;
 using iTextSharp.text.rtf;
 
@@ -17,6 +18,7 @@ namespace iTextSharp.text
         private readonly float marginTop;
         private readonly float marginBottom;
         private readonly ArrayList elements = new ArrayList();
+        private bool abierto;
 
         public Document(PageSize pageSize, float marginLeft, float marginRight, float marginTop, float marginBottom)
         {
@@ -58,14 +60,19 @@ namespace iTextSharp.text
         }
 
         /// <summary>
-        /// Abre el documento. El RTF se escribe entero al cerrarlo, así que no hace nada más.
+        /// Abre el documento para añadirle elementos. El RTF se escribe entero al cerrarlo.
         /// </summary>
         public void Open()
         {
+            this.abierto = true;
         }
 
+        /// <summary>
+        /// Añade un elemento; el documento tiene que estar abierto
+        /// </summary>
         public void Add(Element element)
         {
+            if (!this.abierto) throw new InvalidOperationException("El documento no está abierto");
             this.elements.Add(element);
         }
 

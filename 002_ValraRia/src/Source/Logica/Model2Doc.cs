@@ -45,7 +45,7 @@ namespace ValraRia.Logica {
                 this.frontPagesFolder = frontPagesFolder;
                 this.language = language;
             } catch (Exception e) {
-                this.log.WriteLog(e);
+                if (this.log != null) this.log.WriteLog(e);
                 throw new InvalidCastException(e.Message, e);
             }
         }
@@ -78,9 +78,11 @@ namespace ValraRia.Logica {
         /// </summary>
         /// <returns>True si se ha exportado correctamente, false en caso contrario</returns>
         public bool ExportModel() {
+            FileStream stream = null;
             try {
                 Document document = new Document(PageSize.A4, 50, 50, 50, 50);
-                RtfWriter2 writer = RtfWriter2.GetInstance(document, new FileStream(this.docFile.Replace(".doc", ".rtf"), FileMode.Create));
+                stream = new FileStream(this.docFile.Replace(".doc", ".rtf"), FileMode.Create);
+                RtfWriter2 writer = RtfWriter2.GetInstance(document, stream);
                 writer.SetAutogenerateTOCEntries(true);
 
                 this.progress.Value = 0;
@@ -108,8 +110,11 @@ namespace ValraRia.Logica {
                 }
                 return false;
             } catch (Exception e) {
-                this.log.WriteLog(e);
+                if (this.log != null) this.log.WriteLog(e);
                 throw new InvalidCastException(e.Message, e);
+            } finally {
+                /* El fichero se libera también si falla algún paso */
+                if (stream != null) stream.Close();
             }
         }
 
@@ -180,6 +185,8 @@ namespace ValraRia.Logica {
                 HeaderFooter foot = new HeaderFooter(pieNumerado, true);
                 foot.Alignment = Element.ALIGN_RIGHT;
                 document.Footer = foot;
+            } else {
+                document.Open();
             }
         }
 
@@ -782,7 +789,7 @@ namespace ValraRia.Logica {
                             simboloSubParagraph.SpacingAfter = 10;
                             Image simboloSubImage = Image.GetInstance(simbolosFolder + "/" + completeId + ".bmp");
                             if (simboloSubImage.Height > 20) simboloSubImage.ScaleAbsolute((simboloSubImage.Width * 20f) / simboloSubImage.Height, 20f);
-                            simboloSubImage.Alignment = Element.ALIGN_MIDDLE;
+                            simboloSubImage.Alignment = Element.ALIGN_CENTER;
                             simboloSubParagraph.Alignment = Element.ALIGN_CENTER;
                             if (simboloSubImage != null) {
                                 simboloSubParagraph.Add(new Chunk(simboloSubImage, 0, 0));
@@ -809,18 +816,21 @@ namespace ValraRia.Logica {
         private void ReadSymbolsProperties() {
             string fichero =simbolosFolder + "/simbolos.txt";
             StreamReader input = new StreamReader(fichero);
-            string line = input.ReadLine();
+            try {
+                string line = input.ReadLine();
 
-            this.symbolsProperties = new Hashtable();
+                this.symbolsProperties = new Hashtable();
 
-            while ((line != null) && (line.Length != 0)) {
-                string nombre = line;
-                string[] datosLeidos = nombre.Split('\t');
-                string id = datosLeidos[0].TrimEnd(null).TrimStart(null);
-                if (!this.symbolsProperties.Contains(id)) this.symbolsProperties.Add(id, datosLeidos[1] + "|" + datosLeidos[2]);
-                line = input.ReadLine();
+                while ((line != null) && (line.Length != 0)) {
+                    string nombre = line;
+                    string[] datosLeidos = nombre.Split('\t');
+                    string id = datosLeidos[0].TrimEnd(null).TrimStart(null);
+                    if (!this.symbolsProperties.Contains(id)) this.symbolsProperties.Add(id, datosLeidos[1] + "|" + datosLeidos[2]);
+                    line = input.ReadLine();
+                }
+            } finally {
+                input.Close();
             }
-            input.Close();
         }
 
         /// <summary>

@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Globalization;
 using System.IO;
+using System.Security;
 using System.Windows.Forms;
 using ValraRia.Negocio;
 using Attribute = ValraRia.Negocio.Attribute;
@@ -51,10 +53,10 @@ namespace ValraRia.Logica
         {
             try
             {
+                StreamWriter fileWriter = null;
                 try
                 {
                     this.progress.Value = 0;
-                    StreamWriter fileWriter = null;
                     File.Create(xsdFile).Close();
                     fileWriter = File.AppendText(xsdFile);
 
@@ -95,11 +97,22 @@ namespace ValraRia.Logica
 
                     return false;
                 }
+                finally
+                {
+                    // El fichero se libera también si falla algún paso
+                    if (fileWriter != null)
+                    {
+                        fileWriter.Close();
+                    }
+                }
                 return true;
             }
             catch (Exception ex)
             {
-                this.log.WriteLog(ex);
+                if (this.log != null)
+                {
+                    this.log.WriteLog(ex);
+                }
                 throw new InvalidCastException(ex.Message, ex);
             }
         }
@@ -444,9 +457,12 @@ namespace ValraRia.Logica
                 for (int j = 0; j < group.Classes.Count; j++)
                 {
                     ClassModel classModel = (ClassModel)group.Classes[j];
-                    for (int k = 0; k < classModel.Attributes.Count; k++)
+                    // Los atributos de la clase y los comunes que se le añaden
+                    ArrayList attributes = new ArrayList(classModel.Attributes);
+                    attributes.AddRange(this.model.CommonClass.Attributes);
+                    for (int k = 0; k < attributes.Count; k++)
                     {
-                        Attribute attributeAux = (Attribute)classModel.Attributes[k];
+                        Attribute attributeAux = (Attribute)attributes[k];
                         if ((attributeAux.TypeAtribute == "domain") && (attributeAux.Value != null))
                         {
                             Domain domain = (Domain)attributeAux.Value;
@@ -465,7 +481,7 @@ namespace ValraRia.Logica
                                 AttributeDomain item = (AttributeDomain)domain.Values[n];
                                 String value = item.Value != null ? item.Value.ToString() : "unspecified";
 
-                                fileWriter.WriteLine("\t\t<xs:enumeration value=\"" + value + "\">");
+                                fileWriter.WriteLine("\t\t<xs:enumeration value=\"" + SecurityElement.Escape(value) + "\">");
                                 fileWriter.WriteLine("\t\t\t<xs:annotation>");
                                 fileWriter.WriteLine("\t\t\t\t<xs:appinfo>");
 

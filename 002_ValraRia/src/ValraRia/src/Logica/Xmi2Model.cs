@@ -38,7 +38,10 @@ namespace ValraRia.Logica
             }
             catch (Exception exp)
             {
-                this.log.WriteLog(exp);
+                if (this.log != null)
+                {
+                    this.log.WriteLog(exp);
+                }
                 throw new System.InvalidCastException(exp.Message, exp);
             }
         }
@@ -99,13 +102,14 @@ namespace ValraRia.Logica
             {
                 if (this.model == null)
                 {
+                    String dirFile = null;
                     try
                     {
                         this.progress.Value = 0;
                         this.progress.Maximum = 3;
                         model = new ModelInventary();
                         FileInfo fileInfo = new System.IO.FileInfo(xmiPath);
-                        String dirFile = fileInfo.DirectoryName;
+                        dirFile = fileInfo.DirectoryName;
                         hasDtd = true;
                         if (!File.Exists(dirFile + "/uml.dtd"))
                         {
@@ -209,7 +213,7 @@ namespace ValraRia.Logica
                             + "Foundation.Core.Namespace.ownedElement/Foundation.Core.Class"
                             + "[Foundation.Core.ModelElement.name='g_elemento_comun']";
                         XPathNodeIterator nodeClaseComun = 
-                            nodeContainer.Current.Select(xpathClaseComun);
+                            this.nav.Select(xpathContainer + "/" + xpathClaseComun);
                         if (nodeClaseComun.MoveNext())
                         {
                             ClassModel commonClass = new ClassModel();
@@ -255,7 +259,7 @@ namespace ValraRia.Logica
                             + "Foundation.Core.Namespace.ownedElement/Foundation.Core.Class"
                             + "[Foundation.Core.ModelElement.name='g_metadatos']";
                         XPathNodeIterator nodeClaseMetadato =
-                            nodeContainer.Current.Select(xpathClaseMetadato);
+                            this.nav.Select(xpathContainer + "/" + xpathClaseMetadato);
                         if (nodeClaseMetadato.MoveNext())
                         {
                             ClassModel commonClassMetadatos = new ClassModel();
@@ -292,6 +296,14 @@ namespace ValraRia.Logica
                         if (this.log != null)
                         {
                             this.log.WriteLog(exp.Message);
+                        }
+                    }
+                    finally
+                    {
+                        // El uml.dtd creado para la lectura se borra también si ésta falla
+                        if (!hasDtd && dirFile != null && File.Exists(dirFile + "/uml.dtd"))
+                        {
+                            File.Delete(dirFile + "/uml.dtd");
                         }
                     }
                 }
