@@ -57,6 +57,15 @@ namespace ValraRia.Tests
         }
 
         [Fact]
+        public void OrdenaLosAtributosYLosValoresDeDominioPorIdentificador()
+        {
+            string rtf = new Datos().GenerarDoc("es");
+
+            Assert.InRange(rtf.IndexOf(" CAUDAL}", StringComparison.Ordinal), 0, rtf.IndexOf(" TIPO_RIO}", StringComparison.Ordinal));
+            Assert.InRange(rtf.IndexOf(" ESTACIONAL}", StringComparison.Ordinal), 0, rtf.IndexOf(" PERMANENTE}", StringComparison.Ordinal));
+        }
+
+        [Fact]
         public void LaClaseSinImagenDeEsquemaConservaTodasSusFilas()
         {
             string rtf = new Datos().GenerarDoc("es");

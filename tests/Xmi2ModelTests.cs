@@ -105,6 +105,28 @@ namespace ValraRia.Tests
             Assert.Equal(new[] { "expediente" }, Ids(model.Metadata));
         }
 
+        [Fact]
+        public void ComparaLosElementosDelModelo()
+        {
+            ModelInventary model = new Datos().LeerModelo("modelo.xmi");
+            Group hidrografia = (Group)model.Groups[0], transporte = (Group)model.Groups[1], ningunGrupo = null;
+            ClassModel rio = (ClassModel)hidrografia.Classes[0], lago = (ClassModel)hidrografia.Classes[1], ningunaClase = null;
+            Attribute tipoRio = rio.GetAttributeById("tipo_rio"), caudal = rio.GetAttributeById("caudal"), ningunAtributo = null;
+            Domain dominio = (Domain)tipoRio.Value, otro = new Domain(), ningunDominio = null;
+            otro.Id = "d_zona";
+            AttributeDomain permanente = (AttributeDomain)dominio.Values[0], ningunValor = null;
+
+            // Con null, sin excepciones
+            Assert.True(hidrografia != ningunGrupo && rio != ningunaClase && tipoRio != ningunAtributo && dominio != ningunDominio && permanente != ningunValor);
+            Assert.False(hidrografia == ningunGrupo || rio == ningunaClase || tipoRio == ningunAtributo || dominio == ningunDominio || permanente == ningunValor);
+            // Grupos por orden, clases por nombre en castellano, atributos y dominios por identificador
+            Assert.True(transporte < hidrografia && transporte <= hidrografia && hidrografia >= transporte && hidrografia > transporte);
+            Assert.True(lago < rio && lago <= rio && rio >= lago && rio > lago);
+            Assert.True(caudal < tipoRio && caudal <= tipoRio && tipoRio >= caudal && tipoRio > caudal);
+            Assert.True(dominio < otro && dominio <= otro && otro >= dominio && otro > dominio);
+            Assert.False(hidrografia < transporte || rio <= lago || tipoRio < caudal || otro <= dominio);
+        }
+
         private static string[] Ids(ClassModel clase)
         {
             string[] ids = new string[clase.Attributes.Count];

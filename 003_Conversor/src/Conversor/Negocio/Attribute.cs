@@ -232,7 +232,8 @@ namespace ValraRia.Negocio
 			}
 			catch(System.Exception exc)
 			{
-				this.log.WriteLog(exc);
+				if(log != null)
+					log.WriteLog(exc);
 				throw new System.InvalidCastException(exc.Message,exc);
 			}
 		}
@@ -305,12 +306,12 @@ namespace ValraRia.Negocio
 		/// Método para comparar un objeto con otro
 		/// </summary>
 		/// <param name="obj">Objeto a comparar</param>
-		/// <returns>1 si tienen el mismo identificador, 0 si no</returns>
+		/// <returns>Resultado de comparar los identificadores</returns>
 		public int CompareTo(object obj) 
 		{
 			try
 			{		
-				return (this.id == ((Attribute)obj).id)?1:0;
+				return string.Compare(this.id, ((Attribute)obj).id, StringComparison.CurrentCulture);
 			}
 			catch(System.Exception exc)
 			{
@@ -322,19 +323,19 @@ namespace ValraRia.Negocio
 		#region Operadores
 		public static bool operator ==(Attribute xValue, Attribute yValue)              
 		{
-			return xValue.Id == yValue.Id;
+			return Equals(xValue, yValue);
 		}
     
 		public static bool operator !=(Attribute xValue, Attribute yValue)              
 		{
-			return xValue.Id != yValue.Id;
+			return !Equals(xValue, yValue);
 		}
 
 		public static bool operator <(Attribute xValue, Attribute yValue)              
 		{
 			try
 			{
-				return xValue < yValue;      
+				return string.Compare(xValue.Id, yValue.Id, StringComparison.CurrentCulture) < 0;
 			}
 			catch(System.Exception exc)
 			{
@@ -347,7 +348,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue <= yValue;   
+				return string.Compare(xValue.Id, yValue.Id, StringComparison.CurrentCulture) <= 0;
 			}
 			catch(System.Exception exc)
 			{
@@ -360,7 +361,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue >= yValue;               
+				return string.Compare(xValue.Id, yValue.Id, StringComparison.CurrentCulture) >= 0;
 			}
 			catch(System.Exception exc)
 			{
@@ -373,7 +374,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue > yValue;               
+				return string.Compare(xValue.Id, yValue.Id, StringComparison.CurrentCulture) > 0;
 			}
 			catch(System.Exception exc)
 			{

@@ -203,7 +203,8 @@ namespace ValraRia.Negocio
 			}
 			catch(System.Exception exc)
 			{
-				this.log.WriteLog(exc);
+				if(log != null)
+					log.WriteLog(exc);
 				throw new System.InvalidCastException(exc.Message,exc);
 			}
 		}
@@ -223,7 +224,7 @@ namespace ValraRia.Negocio
 				try
 				{
 					ClassModel classTemp = (ClassModel)obj;
-					result = string.Compare(this.Name["es"].ToString(), classTemp.Name["es"].ToString(), StringComparison.CurrentCulture);
+					result = string.Compare((string)this.Name["es"], (string)classTemp.Name["es"], StringComparison.CurrentCulture);
 				}
 				catch(System.InvalidCastException)
 				{
@@ -247,19 +248,19 @@ namespace ValraRia.Negocio
 		#region Operadores
 		public static bool operator ==(ClassModel xValue, ClassModel yValue)              
 		{
-			return xValue.Id == yValue.Id;
+			return Equals(xValue, yValue);
 		}
     
 		public static bool operator !=(ClassModel xValue, ClassModel yValue)              
 		{
-			return xValue.Id != yValue.Id;
+			return !Equals(xValue, yValue);
 		}
 
 		public static bool operator <(ClassModel xValue, ClassModel yValue)              
 		{
 			try
 			{
-				return xValue < yValue;      
+				return xValue.CompareTo(yValue) < 0;
 			}
 			catch(System.Exception exc)
 			{
@@ -273,7 +274,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue == yValue;   
+				return xValue.CompareTo(yValue) <= 0;
 			}
 			catch(System.Exception exc)
 			{
@@ -287,7 +288,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue >= yValue;               
+				return xValue.CompareTo(yValue) >= 0;
 			}
 			catch(System.Exception exc)
 			{
@@ -301,7 +302,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue > yValue;               
+				return xValue.CompareTo(yValue) > 0;
 			}
 			catch(System.Exception exc)
 			{

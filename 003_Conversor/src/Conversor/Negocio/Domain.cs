@@ -157,7 +157,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue.Id == yValue.Id;
+				return Equals(xValue, yValue);
 			}
 			catch(System.NullReferenceException e)
 			{
@@ -171,7 +171,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue.Id != yValue.Id;
+				return !Equals(xValue, yValue);
 			}
 			catch(System.NullReferenceException e)
 			{
@@ -185,7 +185,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue == yValue;      
+				return string.Compare(xValue.Id, yValue.Id, StringComparison.CurrentCulture) < 0;
 			}
 			catch(System.Exception exc)
 			{
@@ -199,7 +199,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue == yValue;   
+				return string.Compare(xValue.Id, yValue.Id, StringComparison.CurrentCulture) <= 0;
 			}
 			catch(System.Exception exc)
 			{
@@ -213,7 +213,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue == yValue;               
+				return string.Compare(xValue.Id, yValue.Id, StringComparison.CurrentCulture) >= 0;
 			}
 			catch(System.Exception exc)
 			{
@@ -227,7 +227,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue == yValue;               
+				return string.Compare(xValue.Id, yValue.Id, StringComparison.CurrentCulture) > 0;
 			}
 			catch(System.Exception exc)
 			{

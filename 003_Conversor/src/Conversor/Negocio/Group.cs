@@ -123,7 +123,8 @@ namespace ValraRia.Negocio
 			}
 			catch(System.Exception exc)
 			{
-				this.log.WriteLog(exc);
+				if(log != null)
+					log.WriteLog(exc);
 				throw new System.InvalidCastException(exc.Message,exc);
 			}
 		}
@@ -180,14 +181,14 @@ namespace ValraRia.Negocio
 		#region Operadores
 		public static bool operator ==(Group xValue, Group yValue)              
 		{
-			return xValue.Id == yValue.Id;
+			return Equals(xValue, yValue);
 		}
     
 		public static bool operator !=(Group xValue, Group yValue)              
 		{
 			try
 			{
-				return xValue.Id != yValue.Id;
+				return !Equals(xValue, yValue);
 			}
 			catch(System.InvalidCastException e)
 			{
@@ -201,7 +202,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue < yValue;      
+				return xValue.CompareTo(yValue) < 0;
 			}
 			catch(System.Exception exc)
 			{
@@ -215,7 +216,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue <= yValue;   
+				return xValue.CompareTo(yValue) <= 0;
 			}
 			catch(System.Exception exc)
 			{
@@ -229,7 +230,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue >= yValue;               
+				return xValue.CompareTo(yValue) >= 0;
 			}
 			catch(System.Exception exc)
 			{
@@ -243,7 +244,7 @@ namespace ValraRia.Negocio
 		{
 			try
 			{
-				return xValue > yValue;               
+				return xValue.CompareTo(yValue) > 0;
 			}
 			catch(System.Exception exc)
 			{

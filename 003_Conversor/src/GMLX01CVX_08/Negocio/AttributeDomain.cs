@@ -156,7 +156,7 @@ namespace ValraRia.Negocio
                 while (xni.MoveNext())
                 {
                     this.id = xni.Current.Value;
-                    this.name.Add("es", this.id);
+                    this.name["es"] = this.id;
                 }
 
 
@@ -188,7 +188,7 @@ namespace ValraRia.Negocio
                             string lang = propertyName.Replace("valor_dominio_", "");
                             if (lang.Length != 0)
                             {
-                                this.name.Add(lang.ToLower(CultureInfo.CurrentCulture), propertyValue);
+                                this.name[lang.ToLower(CultureInfo.CurrentCulture)] = propertyValue;
                             }
                         }
                         else
@@ -197,7 +197,7 @@ namespace ValraRia.Negocio
                                 string lang = propertyName.Replace("descripcion_dominio_", "");
                                 if (lang.Length != 0)
                                 {
-                                    this.description.Add(lang.ToLower(CultureInfo.CurrentCulture), propertyValue);
+                                    this.description[lang.ToLower(CultureInfo.CurrentCulture)] = propertyValue;
                                 }
                             }
                     }
@@ -301,7 +301,10 @@ namespace ValraRia.Negocio
             }
             catch (Exception ex)
             {
-                this.log.WriteLog(ex);
+                if (this.log != null)
+                {
+                    this.log.WriteLog(ex);
+                }
                 throw new InvalidCastException(ex.Message, ex);
             }
         }
@@ -400,12 +403,12 @@ namespace ValraRia.Negocio
         /// Compares two AttributeDomain objects by Id
         /// </summary>
         /// <param name="obj">compared AttrributeDomain</param>
-        /// <returns>1 if equal, 0 not</returns>
+        /// <returns>Result of comparing the Ids</returns>
         public int CompareTo(Object obj)
         {
             try
             {
-                return (this.id == ((AttributeDomain)obj).id) ? 1 : 0;
+                return string.Compare(this.id, ((AttributeDomain)obj).id, StringComparison.CurrentCulture);
             }
             catch (Exception ex)
             {
@@ -424,7 +427,7 @@ namespace ValraRia.Negocio
         /// <returns>true if same, false not</returns>
         static public bool operator ==(AttributeDomain xValue, AttributeDomain yValue)
         {
-            return (xValue.Id == yValue.Id);
+            return Equals(xValue, yValue);
         }
 
         /// <summary>
@@ -435,7 +438,7 @@ namespace ValraRia.Negocio
         /// <returns>true if not same, false if same</returns>
         static public bool operator !=(AttributeDomain xValue, AttributeDomain yValue)
         {
-            return (xValue.Id != yValue.Id);
+            return !Equals(xValue, yValue);
         }
 
         
