@@ -111,7 +111,8 @@ namespace ValraRia.Negocio
 			}
 			catch(System.Exception exc)
 			{
-				this.log.WriteLog(exc);
+				if(log != null)
+					log.WriteLog(exc);
 				throw new System.InvalidCastException(exc.Message,exc);
 			}
 		}
@@ -122,7 +123,7 @@ namespace ValraRia.Negocio
 		/// Método para comparar un objeto con otro
 		/// </summary>
 		/// <param name="obj">Objeto a comparar</param>
-		/// <returns>1 si tienen el mismo identificador, 0 si no, -1 si no se pueden comparar</returns>
+		/// <returns>Resultado de comparar los identificadores, -1 si no se pueden comparar</returns>
 		public int CompareTo(object obj) 
 		{
 			try
@@ -132,7 +133,7 @@ namespace ValraRia.Negocio
 				{
 					Domain dom = (Domain)obj;
 
-					result = (this.Id == dom.Id)?1:0;
+					result = string.Compare(this.Id, dom.Id, StringComparison.CurrentCulture);
 				}
 				catch(System.InvalidCastException)
 				{
