@@ -152,36 +152,36 @@ namespace ValraRia.Negocio
             try
             {
                 //Looking for its name
-                XPathNodeIterator xni = node.SelectChildren("Foundation.Core.ModelElement.name", "");
-                while (xni.MoveNext())
+                XPathNodeIterator nodes = node.SelectChildren("Foundation.Core.ModelElement.name", "");
+                while (nodes.MoveNext())
                 {
-                    this.id = xni.Current.Value;
+                    this.id = nodes.Current.Value;
                     this.name["es"] = this.id;
                 }
 
 
 
                 //Checking the TaggedValues for translations and description
-                XPathNodeIterator xni3 = node.SelectChildren("Foundation.Core.ModelElement.taggedValue", "");
-                XPathNodeIterator xni5;
-                XPathNodeIterator xni4;
-                XPathNavigator xnai;
+                XPathNodeIterator tags = node.SelectChildren("Foundation.Core.ModelElement.taggedValue", "");
+                XPathNodeIterator tagNodes;
+                XPathNodeIterator valueNodes;
+                XPathNavigator tagValue;
 
-                while (xni3.MoveNext())
+                while (tags.MoveNext())
                 {
-                    xnai = xni3.Current;
+                    tagValue = tags.Current;
 
                     //Name and Value of the property
-                    xni5 = xnai.Select("Foundation.Extension_Mechanisms.TaggedValue/Foundation.Extension_Mechanisms.TaggedValue.tag");
-                    xni4 = xnai.Select("Foundation.Extension_Mechanisms.TaggedValue/Foundation.Extension_Mechanisms.TaggedValue.value");
+                    tagNodes = tagValue.Select("Foundation.Extension_Mechanisms.TaggedValue/Foundation.Extension_Mechanisms.TaggedValue.tag");
+                    valueNodes = tagValue.Select("Foundation.Extension_Mechanisms.TaggedValue/Foundation.Extension_Mechanisms.TaggedValue.value");
 
-                    if (xni5.Count > 0)
+                    if (tagNodes.Count > 0)
                     {
-                        xni5.MoveNext();
-                        xni4.MoveNext();
+                        tagNodes.MoveNext();
+                        valueNodes.MoveNext();
 
-                        string propertyName = xni5.Current.Value;
-                        string propertyValue = xni4.Current.Value;
+                        string propertyName = tagNodes.Current.Value;
+                        string propertyValue = valueNodes.Current.Value;
 
                         if (propertyName.StartsWith("valor_dominio_", StringComparison.CurrentCulture))
                         {
@@ -273,8 +273,7 @@ namespace ValraRia.Negocio
                         try
                         {
                             nameGetter.MoveNext();
-                            string nameGetted = nameGetter.Current.Value;
-                            this.typeDomain = nameGetted;
+                            this.typeDomain = nameGetter.Current.Value;
 
                             //Load the value
                             XPathNodeIterator valGetter = node.Select("Foundation.Core.Attribute.initialValue/Foundation.Data_Types.Expression/Foundation.Data_Types.Expression.body");
@@ -330,19 +329,19 @@ namespace ValraRia.Negocio
                 const string idQueryPackageDominio = "/XMI/XMI.content/Model_Management.Model/Foundation.Core.Namespace.ownedElement/Model_Management.Package/Foundation.Core.Namespace.ownedElement/Model_Management.Package/Foundation.Core.Namespace.ownedElement/Model_Management.Package[Foundation.Core.ModelElement.name='Dominios']";
 
 
-                XPathNodeIterator xpniCaptura = root.Select(idQueryPackageDominio);
-                while (xpniCaptura.MoveNext())
+                XPathNodeIterator domainPackages = root.Select(idQueryPackageDominio);
+                while (domainPackages.MoveNext())
                 {
 
                     //SELECT ElementsInDominios
                     const string idQueryPackageIdChildren = "Foundation.Core.Namespace.ownedElement/Model_Management.Package/Foundation.Core.Namespace.ownedElement/Foundation.Core.Class[@xmi.id='" + "_id_here_" + "']";
 
                     string idQuery = idQueryPackageIdChildren.Replace("_id_here_",id);
-                    XPathNodeIterator nameFanalizaRepresentation = xpniCaptura.Current.Select(idQuery);
+                    XPathNodeIterator domainClasses = domainPackages.Current.Select(idQuery);
 
-                    while (nameFanalizaRepresentation.MoveNext())
+                    while (domainClasses.MoveNext())
                     {
-                        foundElement =  nameFanalizaRepresentation.Current;
+                        foundElement =  domainClasses.Current;
 
                     }
 
@@ -375,13 +374,13 @@ namespace ValraRia.Negocio
                 root.MoveToRoot();
 
                 //Selects the DataType packages of the subsystem
-                const string idQueryPackageDominio = "/XMI/XMI.content/Model_Management.Subsystem/Foundation.Core.Namespace.ownedElement/Model_Management.Package/Foundation.Core.Namespace.ownedElement/Foundation.Core.DataType[@xmi.id='_id_here_']";
+                const string idQuerySimpleType = "/XMI/XMI.content/Model_Management.Subsystem/Foundation.Core.Namespace.ownedElement/Model_Management.Package/Foundation.Core.Namespace.ownedElement/Foundation.Core.DataType[@xmi.id='_id_here_']";
 
-                string idQuery = idQueryPackageDominio.Replace("_id_here_", id);
-                XPathNodeIterator xpniCaptura = root.Select(idQuery);
-                while (xpniCaptura.MoveNext())
+                string idQuery = idQuerySimpleType.Replace("_id_here_", id);
+                XPathNodeIterator simpleTypes = root.Select(idQuery);
+                while (simpleTypes.MoveNext())
                 {
-                   foundElement = xpniCaptura.Current;
+                   foundElement = simpleTypes.Current;
                 }
 
                 return foundElement;
