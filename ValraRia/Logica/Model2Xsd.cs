@@ -396,7 +396,7 @@ namespace ValraRia.Logica
                 }
                 else
                 {
-                    fileWriter.WriteLine("\t\t\t\t<xs:element name=\"" + attribute.Id + "\" nillable=\"" + attribute.Nillable + "\" type=\"" + FarserType("xs:", attribute.TypeAtribute, attribute.Uom) + "\">");
+                    fileWriter.WriteLine("\t\t\t\t<xs:element name=\"" + attribute.Id + "\" nillable=\"" + attribute.Nillable + "\" type=\"" + ParserType("xs:", attribute.TypeAtribute, attribute.Uom) + "\">");
                 }
                 fileWriter.WriteLine("\t\t\t\t\t<xs:annotation>");
                 fileWriter.WriteLine("\t\t\t\t\t\t<xs:appinfo>");
@@ -475,7 +475,7 @@ namespace ValraRia.Logica
                             fileWriter.WriteLine("");
                             fileWriter.WriteLine("<!-- TIPO:  " + classModel.Id + "_Type_" + attributeAux.Id + "-->");
                             fileWriter.WriteLine("<xs:simpleType name=\"" + classModel.Id + "_Type_" + attributeAux.Id + "\">");
-                            fileWriter.WriteLine("\t<xs:restriction base=\"xs:" + FarserType("", type, "") + "\">");
+                            fileWriter.WriteLine("\t<xs:restriction base=\"xs:" + ParserType("", type, "") + "\">");
                             for (int n = 0; n < domain.Values.Count; n++)
                             {
                                 AttributeDomain item = (AttributeDomain)domain.Values[n];
@@ -529,7 +529,7 @@ namespace ValraRia.Logica
             }
         }
 
-        private static String FarserType(String prefix, String esriType, String uom)
+        private static String ParserType(String prefix, String esriType, String uom)
         {
             if (!String.IsNullOrEmpty(uom))
             {
