@@ -210,8 +210,7 @@ namespace ValraRia.Negocio
 							{
 								simpleType_tmp_name.MoveNext();
 
-								string typeName = simpleType_tmp_name.Current.Value;
-								this.typeAttribute = typeName;
+								this.typeAttribute = simpleType_tmp_name.Current.Value;
 
 								XPathNodeIterator defValue = node.Select("Foundation.Core.Attribute.initialValue/Foundation.Data_Types.Expression/Foundation.Data_Types.Expression.body");
 								if(defValue.MoveNext())
