@@ -224,7 +224,7 @@ namespace ValraRia.Logica {
             document.Add(table);
 
             document.Add(new Paragraph(new Chunk("\n", FontFactory.GetFont("Times", 11, Font.NORMAL, Color.BLACK))));
-            Paragraph paragrafFiels = new Paragraph();
+            Paragraph paragraphField = new Paragraph();
 
             RtfTableOfContents fieldTOC = null;
             if (language == "es") {
@@ -233,8 +233,8 @@ namespace ValraRia.Logica {
                 fieldTOC = new RtfTableOfContents("Aurkibidea eguneratu");
             }
 
-            paragrafFiels.Add(fieldTOC);
-            document.Add(paragrafFiels);
+            paragraphField.Add(fieldTOC);
+            document.Add(paragraphField);
         }
 
         /// <summary>
@@ -275,9 +275,9 @@ namespace ValraRia.Logica {
                     ClassModel clase = (ClassModel)list[size_classes];
 
                     Paragraph paragraphClass = new Paragraph(((string)clase.Name[this.language]) + ": " + clase.Id, groupFont);
-                    Section sectionClassess = sectionGroup.AddSection(paragraphClass);
-                    sectionClassess.IndentationLeft = 20;
-                    this.FillClasses(clase, sectionClassess);
+                    Section sectionClass = sectionGroup.AddSection(paragraphClass);
+                    sectionClass.IndentationLeft = 20;
+                    this.FillClasses(clase, sectionClass);
                 }
             }
             document.Add(chapter);
@@ -308,10 +308,10 @@ namespace ValraRia.Logica {
             Font descFont = new Font();
             descFont.Size = 10;
 
-            Font testFont = new Font();
-            testFont.Size = 12;
+            Font descripcionFont = new Font();
+            descripcionFont.Size = 12;
 
-            Phrase descripcion = new Phrase((string)clase.Description[this.language], testFont);
+            Phrase descripcion = new Phrase((string)clase.Description[this.language], descripcionFont);
             section.Add(new Phrase("\n"));
             section.Add(descripcion);
 
@@ -424,8 +424,8 @@ namespace ValraRia.Logica {
             }
 
             /* Esquema de la clase */
-            Cell can = new Cell();
-            can.Colspan = 4;
+            Cell cellEsquema = new Cell();
+            cellEsquema.Colspan = 4;
             try {
                 Paragraph esquema = new Paragraph("");
                 esquema.IndentationLeft = 5;
@@ -438,8 +438,8 @@ namespace ValraRia.Logica {
                 if (esquemaImage != null) {
                     esquema.Add(new Chunk(esquemaImage, 0, 0));
                 }
-                can.Add(esquema);
-                table.AddCell(can);
+                cellEsquema.Add(esquema);
+                table.AddCell(cellEsquema);
             } catch (System.IO.IOException) {
                 table.DeleteLastRow();
             } catch (System.NullReferenceException) {
@@ -712,7 +712,7 @@ namespace ValraRia.Logica {
                 table.AddCell(new Cell(color));
 
                 /* Simbolo */
-                Cell can = new Cell();
+                Cell cellSimbolo = new Cell();
                 try {
                     Paragraph simboloParagraph = new Paragraph("");
                     simboloParagraph.IndentationLeft = 5;
@@ -725,8 +725,8 @@ namespace ValraRia.Logica {
                     if (simboloImage != null) {
                         simboloParagraph.Add(new Chunk(simboloImage, 0, 0));
                     }
-                    can.Add(simboloParagraph);
-                    table.AddCell(can);
+                    cellSimbolo.Add(simboloParagraph);
+                    table.AddCell(cellSimbolo);
                 } catch (System.IO.IOException) {
                     table.AddCell(new Cell());
                 } catch (System.NullReferenceException) {
@@ -781,7 +781,7 @@ namespace ValraRia.Logica {
                         table.AddCell(new Cell(sub_color));
 
                         /* Simbolo */
-                        Cell can2 = new Cell();
+                        Cell cellSimboloSub = new Cell();
                         try {
                             Paragraph simboloSubParagraph = new Paragraph("");
                             simboloSubParagraph.IndentationLeft = 5;
@@ -794,8 +794,8 @@ namespace ValraRia.Logica {
                             if (simboloSubImage != null) {
                                 simboloSubParagraph.Add(new Chunk(simboloSubImage, 0, 0));
                             }
-                            can2.Add(simboloSubParagraph);
-                            table.AddCell(can2);
+                            cellSimboloSub.Add(simboloSubParagraph);
+                            table.AddCell(cellSimboloSub);
                         } catch (System.IO.IOException) {
                             table.AddCell(new Cell());
                         } catch (System.NullReferenceException) {
