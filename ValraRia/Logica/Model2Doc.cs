@@ -208,8 +208,6 @@ namespace ValraRia.Logica {
             Cell cell2 = null;
             Paragraph cell_header = new Paragraph("", titleFont);
             cell_header.SpacingBefore = 5;
-            cell_header.SpacingBefore = 5;
-            cell_header.SpacingBefore = 5;
 
             if (language == "es") {
                 cell_header.Add("ÍNDICE");
@@ -248,8 +246,6 @@ namespace ValraRia.Logica {
             Font groupFont = new Font();
             groupFont.Size = 14;
             groupFont.SetStyle(Font.BOLD);
-            Font labelFont = new Font();
-            labelFont.Size = 10;
 
             Chapter chapter = null;
             Paragraph paragraph = null;
@@ -274,7 +270,7 @@ namespace ValraRia.Logica {
                 for (int size_classes = 0; size_classes < list.Count; size_classes++) {
                     ClassModel clase = (ClassModel)list[size_classes];
 
-                    Paragraph paragraphClass = new Paragraph(((string)clase.Name[this.language]) + ": " + clase.Id, groupFont);
+                    Paragraph paragraphClass = new Paragraph(clase.Name[this.language] + ": " + clase.Id, groupFont);
                     Section sectionClass = sectionGroup.AddSection(paragraphClass);
                     sectionClass.IndentationLeft = 20;
                     this.FillClasses(clase, sectionClass);
@@ -289,14 +285,6 @@ namespace ValraRia.Logica {
         /// <param name="clase">Clase a imprimir</param>
         /// <param name="section">Sección de la clase</param>
         private void FillClasses(ClassModel clase, Section section) {
-            Font tipofont = new Font();
-            tipofont.Size = 14;
-            tipofont.SetStyle(Font.BOLDITALIC);
-
-            Font descdomainFont = new Font();
-            descdomainFont.Size = 12;
-            descdomainFont.SetStyle(Font.BOLDITALIC);
-
             Font tituloFont = new Font();
             tituloFont.Size = 12;
             tituloFont.SetStyle(iTextSharp.text.Font.BOLD | iTextSharp.text.Font.ITALIC | iTextSharp.text.Font.UNDERLINE);
@@ -555,8 +543,6 @@ namespace ValraRia.Logica {
             Font groupFont = new Font();
             groupFont.Size = 14;
             groupFont.SetStyle(Font.BOLD);
-            Font desccapFont = new Font();
-            desccapFont.Size = 10;
 
             /* Contenido */
             Chapter chapter = null;
@@ -581,10 +567,6 @@ namespace ValraRia.Logica {
         /// <param name="groupSection">Sección donde se rellena la simbología</param>
         /// <param name="grupo">Grupo para rellenar la simbología</param>
         private void FillSymbolsGroup(Section groupSection, Group grupo) {
-            Font tipofont = new Font();
-            tipofont.Size = 14;
-            tipofont.SetStyle(Font.BOLD);
-
             Font cabeceraFont = new Font();
             cabeceraFont.Size = 10;
             cabeceraFont.SetStyle(Font.BOLD);
@@ -822,8 +804,7 @@ namespace ValraRia.Logica {
                 this.symbolsProperties = new Hashtable();
 
                 while ((line != null) && (line.Length != 0)) {
-                    string nombre = line;
-                    string[] datosLeidos = nombre.Split('\t');
+                    string[] datosLeidos = line.Split('\t');
                     string id = datosLeidos[0].TrimEnd(null).TrimStart(null);
                     if (!this.symbolsProperties.Contains(id)) this.symbolsProperties.Add(id, datosLeidos[1] + "|" + datosLeidos[2]);
                     line = input.ReadLine();
