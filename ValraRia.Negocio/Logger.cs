@@ -105,9 +105,9 @@ namespace ValraRia.Negocio
 					{
 						MessageBox.Show("No se ha podido borrar el fichero de log.\n(" + io_Exc.Message + ")","Aviso",MessageBoxButtons.OK,MessageBoxIcon.Warning,MessageBoxDefaultButton.Button1,MessageBoxOptions.RightAlign);
 					}
-					catch(System.NullReferenceException nulLRef_Exc)
+					catch(System.NullReferenceException nullRef_Exc)
 					{
-						MessageBox.Show("No se ha podido borrar el fichero de log.\n(" + nulLRef_Exc.Message + ")","Aviso",MessageBoxButtons.OK,MessageBoxIcon.Warning,MessageBoxDefaultButton.Button1,MessageBoxOptions.RightAlign);
+						MessageBox.Show("No se ha podido borrar el fichero de log.\n(" + nullRef_Exc.Message + ")","Aviso",MessageBoxButtons.OK,MessageBoxIcon.Warning,MessageBoxDefaultButton.Button1,MessageBoxOptions.RightAlign);
 					}
 				}
 			}
