@@ -30,7 +30,7 @@ namespace ValraRia.Negocio
 			get{return name;}
 		}
 
-		public string TypeAtribute
+		public string TypeAttribute
 		{
 			get{return this.typeAttribute;}
 			set{this.typeAttribute = value;}
@@ -202,7 +202,7 @@ namespace ValraRia.Negocio
 					else
 					{
 						// Obtenemos el Simple Type
-						XPathNavigator simpleType_tmp = GetSImpleTypeById(node,id);
+						XPathNavigator simpleType_tmp = GetSimpleTypeById(node,id);
 						if(simpleType_tmp != null)
 						{
 							XPathNodeIterator simpleType_tmp_name = simpleType_tmp.Select("Foundation.Core.ModelElement.name");
@@ -262,7 +262,7 @@ namespace ValraRia.Negocio
 			}
 		}
 
-		public static XPathNavigator GetSImpleTypeById(XPathNavigator node, string id)
+		public static XPathNavigator GetSimpleTypeById(XPathNavigator node, string id)
 		{
 			try
 			{

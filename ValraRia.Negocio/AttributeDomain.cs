@@ -265,7 +265,7 @@ namespace ValraRia.Negocio
                 if (domainId.Length != 0)
                 {
                     //Look for the simple type pointed by the type reference
-                    XPathNavigator domainNode = GetSImpleTypeById(node, domainId);
+                    XPathNavigator domainNode = GetSimpleTypeById(node, domainId);
                     if (domainNode != null)
                     {
 
@@ -359,12 +359,12 @@ namespace ValraRia.Negocio
 
 
         /// <summary>
-        /// Gets the SImpleType Node pointed by the id parameter
+        /// Gets the SimpleType Node pointed by the id parameter
         /// <param name="node">XMI Tree</param>
         /// <param name="id">Element's identifier</param>
         /// <returns>XPathNode where the element is</returns>
         /// </summary>
-        static public XPathNavigator GetSImpleTypeById(XPathNavigator node, string id)
+        static public XPathNavigator GetSimpleTypeById(XPathNavigator node, string id)
         {
 
             try

@@ -30,7 +30,7 @@ namespace ValraRia.Tests
             Assert.Equal("esriGeometryPolyline", rio.GeometryType);
 
             Attribute tipoRio = rio.GetAttributeById("tipo_rio");
-            Assert.Equal("domain", tipoRio.TypeAtribute);
+            Assert.Equal("domain", tipoRio.TypeAttribute);
             Assert.Equal("Ibai mota", tipoRio.Name["eu"]);
             Assert.Equal("Régimen del río", tipoRio.Description["es"]);
             Domain dominio = (Domain)tipoRio.Value;
@@ -45,13 +45,13 @@ namespace ValraRia.Tests
             Assert.Equal("esriFieldTypeInteger", permanente.TypeDomain);
 
             Attribute caudal = rio.GetAttributeById("caudal");
-            Assert.Equal("esriFieldTypeDouble", caudal.TypeAtribute);
+            Assert.Equal("esriFieldTypeDouble", caudal.TypeAttribute);
             Assert.Equal("m3/s", caudal.Uom);
             Assert.Equal("true", caudal.Nillable);
 
             ClassModel carretera = (ClassModel)((Group)model.Groups[1]).Classes[0];
             Attribute nombre = carretera.GetAttributeById("nombre");
-            Assert.Equal("esriFieldTypeString", nombre.TypeAtribute);
+            Assert.Equal("esriFieldTypeString", nombre.TypeAttribute);
             Assert.Equal("obligatorio", nombre.Action);
             Assert.Equal("false", nombre.Nillable);
 

@@ -399,7 +399,7 @@ namespace ValraRia.Logica {
 
                 /* Rellenar dependiendo del tipo de atributo */
                 dominio.Clear();
-                if (attribute.TypeAtribute == "domain") {
+                if (attribute.TypeAttribute == "domain") {
                     /* Recojo el dominio del atributo */
                     Domain domain = (Domain)attribute.Value;
                     if (!domains.Contains(domain)) domains.Add(domain);
@@ -720,8 +720,8 @@ namespace ValraRia.Logica {
                 /* Miro si tiene subtipos, en caso de tenerlos los recorro y los inserto parecido al de arriba */
                 if (clase.Subtype.Length != 0) {
                     string subtipo = clase.Id + "." + clase.Subtype;
-                    Attribute subtypeAtribute = clase.GetAttributeById(clase.Subtype);
-                    Domain subtype = (Domain)subtypeAtribute.Value;
+                    Attribute subtypeAttribute = clase.GetAttributeById(clase.Subtype);
+                    Domain subtype = (Domain)subtypeAttribute.Value;
 
                     for (int posicion = 0; posicion < subtype.Values.Count; posicion++) {
                         AttributeDomain value = (AttributeDomain)subtype.Values[posicion];

@@ -390,13 +390,13 @@ namespace ValraRia.Logica
             for (int i = 0; i < classGroup.Attributes.Count; i++)
             {
                 Attribute attribute = (Attribute)classGroup.Attributes[i];
-                if (attribute.TypeAtribute == "domain")
+                if (attribute.TypeAttribute == "domain")
                 {
                     fileWriter.WriteLine("\t\t\t\t<xs:element name=\"" + attribute.Id + "\" nillable=\"" + attribute.Nillable + "\" type=\"app:" + idClass + "_Type_" + attribute.Id + "\">");
                 }
                 else
                 {
-                    fileWriter.WriteLine("\t\t\t\t<xs:element name=\"" + attribute.Id + "\" nillable=\"" + attribute.Nillable + "\" type=\"" + ParserType("xs:", attribute.TypeAtribute, attribute.Uom) + "\">");
+                    fileWriter.WriteLine("\t\t\t\t<xs:element name=\"" + attribute.Id + "\" nillable=\"" + attribute.Nillable + "\" type=\"" + ParserType("xs:", attribute.TypeAttribute, attribute.Uom) + "\">");
                 }
                 fileWriter.WriteLine("\t\t\t\t\t<xs:annotation>");
                 fileWriter.WriteLine("\t\t\t\t\t\t<xs:appinfo>");
@@ -463,7 +463,7 @@ namespace ValraRia.Logica
                     for (int k = 0; k < attributes.Count; k++)
                     {
                         Attribute attributeAux = (Attribute)attributes[k];
-                        if ((attributeAux.TypeAtribute == "domain") && (attributeAux.Value != null))
+                        if ((attributeAux.TypeAttribute == "domain") && (attributeAux.Value != null))
                         {
                             Domain domain = (Domain)attributeAux.Value;
                             String type = "string";
