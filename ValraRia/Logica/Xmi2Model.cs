@@ -267,8 +267,19 @@ namespace ValraRia.Logica
                             commonClassMetadatos.FillContent(nodeClaseMetadato.Current);
                             this.model.Metadata = commonClassMetadatos;
                         }
-
-                        if (!hasDtd)
+                    }
+                    catch (NullReferenceException exp)
+                    {
+                        model = null;
+                        if (this.log != null)
+                        {
+                            this.log.WriteLog(exp.Message);
+                        }
+                    }
+                    finally
+                    {
+                        // El uml.dtd creado para la lectura se borra también si ésta falla
+                        if (!hasDtd && dirFile != null)
                         {
                             try
                             {
@@ -288,22 +299,6 @@ namespace ValraRia.Logica
                                     this.log.WriteLog(exp.Message);
                                 }
                             }
-                        }
-                    }
-                    catch (NullReferenceException exp)
-                    {
-                        model = null;
-                        if (this.log != null)
-                        {
-                            this.log.WriteLog(exp.Message);
-                        }
-                    }
-                    finally
-                    {
-                        // El uml.dtd creado para la lectura se borra también si ésta falla
-                        if (!hasDtd && dirFile != null && File.Exists(dirFile + "/uml.dtd"))
-                        {
-                            File.Delete(dirFile + "/uml.dtd");
                         }
                     }
                 }
