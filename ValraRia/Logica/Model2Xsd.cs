@@ -83,7 +83,6 @@ namespace ValraRia.Logica
 
                     //Close the schema tag
                     fileWriter.WriteLine("</xs:schema>");
-                    fileWriter.Close();
                     this.progress.Value = 0;
                 }
                 catch (NullReferenceException e)
